@@ -57,9 +57,9 @@ namespace TestRandom
 
         }
 
-        private static void IncrementBinomialCount(ref ulong zeros, ref ulong ones, int p1)
+        private static void IncrementBinomialCount(ref ulong zeros, ref ulong ones, int nibble)
         {
-            switch(p1)
+            switch(nibble)
             {
                 case 0:
                     zeros += 4;
