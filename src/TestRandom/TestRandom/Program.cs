@@ -137,7 +137,7 @@ namespace TestRandom
             for (long i = 0; i < 2048; i++)
             {
                 numberWriter.Write(rngArray);
-                if (i % 4096 == 0)
+                if (i % _4k == 0)
                     Console.Write(".");
                 rng.NextBytes(rngArray);
             }
